@@ -1,0 +1,13 @@
+/// <summary>
+/// Names for the timer operations.
+/// </summary>
+public enum DirectXTimer
+{
+    Reset,
+    Start,
+    Stop,
+    Advance,
+    GetAbsoluteTime,
+    GetApplicationTime,
+    GetElapsedTime
+}

@@ -1,0 +1,83 @@
+using System;
+
+using Microsoft.DirectX;
+using Microsoft.DirectX.Direct3D;
+using Microsoft.DirectX.DirectInput;
+using System.Windows.Forms;
+using System.Drawing;
+namespace Snake3D
+{
+	public partial class Intro
+	{
+		Mesh m;
+		Mesh M;
+		Microsoft.DirectX.Direct3D.Device device;
+
+		float StartTime;
+
+		Material mat;
+		Material Mat;
+
+		public event Finished Ready;
+
+		public void Start(float time)
+		{
+			StartTime = time;
+
+			device.Lights[0].Diffuse = Color.Gray;
+			device.Lights[0].Direction = new Vector3(0, -1, 1);
+			device.Lights[0].Ambient = Color.DarkGray;
+			device.Lights[0].Update();
+			device.Lights[0].Enabled = true;
+		}
+
+		public void Render(float time)
+		{
+			device.RenderState.Ambient = Color.Black;
+
+			device.RenderState.CullMode = Cull.None;
+			
+			device.Material = mat;
+
+			// During the first 5 seconds mesh m spins by the elapsed time squared and slides from
+			// (-12,0,12) to (3,0,-8).
+			if (time - StartTime < 5)
+			{
+				device.Transform.View = Matrix.LookAtLH(new Vector3(0, 0, -6), new Vector3(), new Vector3(0, 1, 0));
+				device.Transform.World = Matrix.RotationY((time - StartTime) * ((time - StartTime)))
+					* Matrix.Translation(-12 + (time - StartTime) * 3, 0, 12 - (time - StartTime) * 4);
+
+				// draw our mesh to the screen
+				m.DrawSubset(0);
+			}
+			else
+			{
+				device.Material = Mat;
+
+				device.Transform.World = Matrix.Translation(0,0,0);
+
+				// The camera moves back along z from -2 at 5 seconds to -14 at 8 seconds while it
+				// sways with the absolute time.
+				device.Transform.View = Matrix.LookAtLH(
+					new Vector3((float) Math.Sin(time * 2) + 2,0.6f, -4 * (time -StartTime -4.5f))
+					, new Vector3(2 * (float) Math.Sin(time * 2) + 2,0.6f,0), new Vector3(0,1,0));
+
+				M.DrawSubset(0);
+			}
+
+
+			// Stop is called on every frame after 8 seconds until a Ready handler ends the intro.
+			if (time - StartTime > 8)
+			{
+				Stop();
+			}
+		 }
+
+		public void Stop()
+		{
+			device.Lights[0].Enabled = false;
+			if (Ready != null) Ready(true);
+		}
+
+	}
+}
