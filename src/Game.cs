@@ -45,7 +45,7 @@ namespace Snake3D
 
 		Vector3 ZoomInPoint;
 
-		public static Vector3 CamPos;
+		public static Vector3 CamPos = new Vector3(40, 55, -15);
 
 		Vector3 UpVector;
 
@@ -107,8 +107,9 @@ namespace Snake3D
 			// keyboard separately inside Process.
 			state = input.GetCurrentKeyboardState();
 
-			Escape.Process();
 			Return.Process();
+			// Escape comes last, because quitting releases the keyboard.
+			Escape.Process();
 
 			for (int i = 0; i < players.Length; ++i)
 			{
@@ -333,6 +334,20 @@ namespace Snake3D
 			}
 		}
 
+		/// <summary>
+		/// A loss ends the round: every other player scores, and the camera zooms toward the crash.
+		/// </summary>
+		void Playerlost(Player player, Vector3 location)
+		{
+			for (int i = 0; i < players.Length; i++)
+			{
+				if (players[i] != player) players[i].Score++;
+			}
+			GameFinished = true;
+			ZoomInPoint = location;
+			UpVector = new Vector3(0, 1, 0);
+		}
+
 		private void RestartGame()
 		{
 			// The level is reset first, because players and arena are rebuilt from it.
@@ -343,6 +358,7 @@ namespace Snake3D
 			}
 			arena.ResetObstacles(level);
 			GameFinished = false;
+			z = 0;
 			device.Transform.View = Matrix.LookAtLH(CamPos, Arena.ArenaCenter, new Vector3(0,0,1));
 		}
 	}

@@ -23,6 +23,28 @@ namespace Snake3D
 			FillLevel(lev);
 		}
 
+		/// <summary>
+		/// Player 1 starts on the left heading right and Player 2 on the right heading left, on
+		/// other rows. Level n puts 10n obstacles on free cells, never on a start cell nor on the
+		/// five cells straight ahead of one.
+		/// </summary>
+		void FillLevel(Levels lev)
+		{
+			startpoints[0] = new Point(5, 10);
+			directions[0] = Direction.Right;
+			startpoints[1] = new Point(34, 19);
+			directions[1] = Direction.Left;
+
+			for (int placed = 0; placed < 10 * (int)lev; )
+			{
+				int x = rand.Next(40), y = rand.Next(30);
+				if (used[x, y] || (y == startpoints[0].Y && x >= startpoints[0].X && x <= startpoints[0].X + 5)
+					|| (y == startpoints[1].Y && x <= startpoints[1].X && x >= startpoints[1].X - 5)) continue;
+				used[x, y] = true;
+				placed++;
+			}
+		}
+
 		public Point GetStartPoint(int index)
 		{
 			// A bad index gives Point.Empty here, but GetDir throws for the same index.

@@ -16,7 +16,7 @@ namespace Snake3D
 	{
 		ArrayList trail;
 		int TrailLength;
-		Device device;
+		Microsoft.DirectX.Direct3D.Device device;
 		Key Up = Key.Up;
 		Key Down = Key.Down;
 		Key Right = Key.Right;
@@ -29,6 +29,29 @@ namespace Snake3D
 		Level level;
 		public event lost onLost;
 		Point StartPoint;
+
+		public Player(Microsoft.DirectX.Direct3D.Device device, Key up, Key down, Key left, Key right, Texture tex, Level level, string name, int index)
+		{
+			this.device = device;
+			Up = up;
+			Down = down;
+			Left = left;
+			Right = right;
+			this.tex = tex;
+			this.level = level;
+			Name = name;
+			this.index = index;
+
+			trail = new ArrayList();
+			TrailLength = 20;
+			mat = new Material();
+			mat.Diffuse = Color.White;
+			mat.Ambient = Color.White;
+			Plane = new plane(device, tex, new Vector3(2, 2, 2));
+
+			Reset(level);
+		}
+
 		public void Render()
 		{
 			device.Material = mat;

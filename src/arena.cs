@@ -22,6 +22,49 @@ namespace Snake3D
 
 		public static Vector3 ArenaCenter = new Vector3(40, 0, 30);
 
+		public Arena(Device device, Texture tex, Level level)
+		{
+			this.device = device;
+			this.tex = tex;
+
+			mat = new Material();
+			mat.Diffuse = Color.White;
+			mat.Ambient = Color.White;
+
+			// The 80x60 floor lies at y = 0 under ArenaCenter. Render turns p2 into the left and
+			// right walls at x = 0 and x = 80, and p3 into the front and back walls at z = 0 and
+			// z = 60, each 4 high.
+			Plane = new plane(device, tex, new Vector3(80, 0, 60));
+			p2 = new plane(device, tex, new Vector3(4, 80, 60));
+			p3 = new plane(device, tex, new Vector3(80, 60, 4));
+			obstacle = new plane(device, tex, new Vector3(2, 2, 2));
+
+			ResetObstacles(level);
+		}
+
+		/// <summary>
+		/// Puts an obstacle on each used cell of the level, where Player places its cubes, and the
+		/// slots left over back to the zero vector.
+		/// </summary>
+		public void ResetObstacles(Level level)
+		{
+			int n = 0;
+			for (int x = 0; x < 40; x++)
+			{
+				for (int y = 0; y < 30; y++)
+				{
+					if (level.used[x, y] && n < obstacles.Length)
+					{
+						obstacles[n++] = new Vector3(2 * x, 1, 2 * y);
+					}
+				}
+			}
+			while (n < obstacles.Length)
+			{
+				obstacles[n++] = new Vector3();
+			}
+		}
+
 
 		public void Render()
 		{

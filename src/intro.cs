@@ -20,6 +20,23 @@ namespace Snake3D
 
 		public event Finished Ready;
 
+		public Intro(Microsoft.DirectX.Direct3D.Device device, string text)
+		{
+			this.device = device;
+
+			// m is the flat text that flies in; M is drawn deep, to be seen along its length.
+			System.Drawing.Font font = new System.Drawing.Font("Arial", 36f, FontStyle.Bold);
+			m = Mesh.TextFromFont(device, font, text, 0.01f, 0.4f);
+			M = Mesh.TextFromFont(device, font, text, 0.01f, 8f);
+
+			mat = new Material();
+			mat.Diffuse = Color.Gold;
+			mat.Ambient = Color.Gold;
+			Mat = new Material();
+			Mat.Diffuse = Color.OrangeRed;
+			Mat.Ambient = Color.OrangeRed;
+		}
+
 		public void Start(float time)
 		{
 			StartTime = time;

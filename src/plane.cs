@@ -14,8 +14,31 @@ namespace Snake3D
 	{
 		VertexBuffer vb;
 		IndexBuffer ib;
-		Device device;
+		Microsoft.DirectX.Direct3D.Device device;
 		Microsoft.DirectX.Direct3D.Texture tex;
+
+		/// <summary>
+		/// Builds the bottom face of a box of the given size centred on the origin, the quad
+		/// that Render turns into every face.
+		/// </summary>
+		public plane(Microsoft.DirectX.Direct3D.Device device, Microsoft.DirectX.Direct3D.Texture tex, Vector3 size)
+		{
+			this.device = device;
+			this.tex = tex;
+
+			float x = size.X / 2, y = -size.Y / 2, z = size.Z / 2;
+			Vector3 normal = new Vector3(0, -1, 0);
+			vb = new VertexBuffer(typeof(CustomVertex.PositionNormalTextured), 4, device, Usage.WriteOnly,
+				CustomVertex.PositionNormalTextured.Format, Pool.Managed);
+			vb.SetData(new CustomVertex.PositionNormalTextured[] {
+				new CustomVertex.PositionNormalTextured(new Vector3(-x, y, -z), normal, 0, 0),
+				new CustomVertex.PositionNormalTextured(new Vector3(x, y, -z), normal, 1, 0),
+				new CustomVertex.PositionNormalTextured(new Vector3(x, y, z), normal, 1, 1),
+				new CustomVertex.PositionNormalTextured(new Vector3(-x, y, z), normal, 0, 1) }, 0, LockFlags.None);
+
+			ib = new IndexBuffer(typeof(short), 6, device, Usage.WriteOnly, Pool.Managed);
+			ib.SetData(new short[] { 0, 1, 2, 0, 2, 3 }, 0, LockFlags.None);
+		}
 
 		/// <summary>
 		/// Side.All draws all six faces. Side.AllButTop and any other value not listed leave the
