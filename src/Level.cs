@@ -25,7 +25,7 @@ namespace Snake3D
 
 		/// <summary>
 		/// Player 1 starts on the left heading right and Player 2 on the right heading left, on
-		/// other rows. Level n puts 10n obstacles on free cells, never on a start cell nor on the
+		/// different rows. Level n puts 10n obstacles on free cells, never on a start cell nor on the
 		/// five cells straight ahead of one.
 		/// </summary>
 		void FillLevel(Levels lev)
