@@ -136,14 +136,16 @@ namespace Snake3D
 			int qualityLevel = 0;
 
 			// Later supported types overwrite earlier ones, so the highest multisample type the
-			// adapter reports for its current display format is kept.
+			// adapter reports for its current display format is kept, with its highest quality.
 			for (int i = 0; i < 16; i++)
 			{
 				if (Microsoft.DirectX.Direct3D.Manager.CheckDeviceMultiSampleType(0, Microsoft.DirectX.Direct3D.DeviceType.Hardware,
 					Microsoft.DirectX.Direct3D.Manager.Adapters[0].CurrentDisplayMode.Format, false, (MultiSampleType)i, out q, out qualityLevel))
+				{
 					presentParams.MultiSample = (MultiSampleType)i;
+					presentParams.MultiSampleQuality = qualityLevel - 1;
+				}
 			}
-			presentParams.MultiSampleQuality = qualityLevel - 1;
 
 			// now create it as we normally would
 			device = new Microsoft.DirectX.Direct3D.Device(0, Microsoft.DirectX.Direct3D.DeviceType.Hardware, this,

@@ -83,12 +83,12 @@ namespace Snake3D
 				if (onLost != null)
 					onLost(this, (Vector3)trail[trail.Count - 1]);
 			}
-			// Once the trail is longer than the limit, the oldest cube is dropped and a cell is
+			// Once the trail is longer than the limit, the oldest cube is dropped and its cell is
 			// freed.
 			if (trail.Count > TrailLength)
 			{
-				trail.Remove(trail[0]);
 				level.SetUnused((int)((Vector3)trail[0]).X, (int)((Vector3)trail[0]).Z);
+				trail.Remove(trail[0]);
 			}
 		}
 		public string Name;

@@ -60,6 +60,7 @@ namespace Snake3D.Tests
 			Assert.Equal(new Vector3(22, 1, 20), trail[0]);
 			Assert.Equal(new Vector3(60, 1, 20), JobTests.Head(player));
 			Assert.False(level.isUsed(20, 20));
+			Assert.True(level.isUsed(22, 20));
 		}
 
 		[Fact]
