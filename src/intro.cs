@@ -9,14 +9,14 @@ namespace Snake3D
 {
 	public partial class Intro
 	{
-		Mesh m;
-		Mesh M;
+		Mesh flyingText;
+		Mesh deepText;
 		Microsoft.DirectX.Direct3D.Device device;
 
 		float StartTime;
 
 		Material mat;
-		Material Mat;
+		Material deepMat;
 
 		public event Finished Ready;
 
@@ -24,17 +24,17 @@ namespace Snake3D
 		{
 			this.device = device;
 
-			// m is the flat text that flies in; M is drawn deep, to be seen along its length.
+			// The flying text is flat; the deep text is drawn deep, to be seen along its length.
 			System.Drawing.Font font = new System.Drawing.Font("Arial", 36f, FontStyle.Bold);
-			m = Mesh.TextFromFont(device, font, text, 0.01f, 0.4f);
-			M = Mesh.TextFromFont(device, font, text, 0.01f, 8f);
+			flyingText = Mesh.TextFromFont(device, font, text, 0.01f, 0.4f);
+			deepText = Mesh.TextFromFont(device, font, text, 0.01f, 8f);
 
 			mat = new Material();
 			mat.Diffuse = Color.Gold;
 			mat.Ambient = Color.Gold;
-			Mat = new Material();
-			Mat.Diffuse = Color.OrangeRed;
-			Mat.Ambient = Color.OrangeRed;
+			deepMat = new Material();
+			deepMat.Diffuse = Color.OrangeRed;
+			deepMat.Ambient = Color.OrangeRed;
 		}
 
 		public void Start(float time)
@@ -56,8 +56,8 @@ namespace Snake3D
 			
 			device.Material = mat;
 
-			// During the first 5 seconds mesh m spins by the elapsed time squared and slides from
-			// (-12,0,12) to (3,0,-8).
+			// During the first 5 seconds the flying text spins by the elapsed time squared and slides
+			// from (-12,0,12) to (3,0,-8).
 			if (time - StartTime < 5)
 			{
 				device.Transform.View = Matrix.LookAtLH(new Vector3(0, 0, -6), new Vector3(), new Vector3(0, 1, 0));
@@ -65,11 +65,11 @@ namespace Snake3D
 					* Matrix.Translation(-12 + (time - StartTime) * 3, 0, 12 - (time - StartTime) * 4);
 
 				// draw our mesh to the screen
-				m.DrawSubset(0);
+				flyingText.DrawSubset(0);
 			}
 			else
 			{
-				device.Material = Mat;
+				device.Material = deepMat;
 
 				device.Transform.World = Matrix.Translation(0,0,0);
 
@@ -79,7 +79,7 @@ namespace Snake3D
 					new Vector3((float) Math.Sin(time * 2) + 2,0.6f, -4 * (time -StartTime -4.5f))
 					, new Vector3(2 * (float) Math.Sin(time * 2) + 2,0.6f,0), new Vector3(0,1,0));
 
-				M.DrawSubset(0);
+				deepText.DrawSubset(0);
 			}
 
 
