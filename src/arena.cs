@@ -12,9 +12,9 @@ namespace Snake3D
 
 		Material mat;
 
-		plane Plane;
-		plane p2;
-		plane p3;
+		plane floor;
+		plane sideWall;
+		plane endWall;
 		plane obstacle;
 
 
@@ -31,12 +31,12 @@ namespace Snake3D
 			mat.Diffuse = Color.White;
 			mat.Ambient = Color.White;
 
-			// The 80x60 floor lies at y = 0 under ArenaCenter. Render turns p2 into the left and
-			// right walls at x = 0 and x = 80, and p3 into the front and back walls at z = 0 and
-			// z = 60, each 4 high.
-			Plane = new plane(device, tex, new Vector3(80, 0, 60));
-			p2 = new plane(device, tex, new Vector3(4, 80, 60));
-			p3 = new plane(device, tex, new Vector3(80, 60, 4));
+			// The 80x60 floor lies at y = 0 under ArenaCenter. Render turns sideWall into the left
+			// and right walls at x = 0 and x = 80, and endWall into the front and back walls at
+			// z = 0 and z = 60, each 4 high.
+			floor = new plane(device, tex, new Vector3(80, 0, 60));
+			sideWall = new plane(device, tex, new Vector3(4, 80, 60));
+			endWall = new plane(device, tex, new Vector3(80, 60, 4));
 			obstacle = new plane(device, tex, new Vector3(2, 2, 2));
 
 			ResetObstacles(level);
@@ -79,13 +79,13 @@ namespace Snake3D
 			device.Lights[0].Update();
 			device.Lights[0].Enabled = true;
 
-			// Each wall plane is drawn twice: p2 for the left and right walls, p3 for the front
-			// and back.
-			Plane.Render(Side.Bottom, ArenaCenter);
-			p2.Render(Side.Left, ArenaCenter);
-			p2.Render(Side.Right, ArenaCenter);
-			p3.Render(Side.Front, ArenaCenter);
-			p3.Render(Side.Back, ArenaCenter);
+			// Each wall plane is drawn twice: sideWall for the left and right walls, endWall for
+			// the front and back.
+			floor.Render(Side.Bottom, ArenaCenter);
+			sideWall.Render(Side.Left, ArenaCenter);
+			sideWall.Render(Side.Right, ArenaCenter);
+			endWall.Render(Side.Front, ArenaCenter);
+			endWall.Render(Side.Back, ArenaCenter);
 			
 			// All 50 slots are drawn. Any slot never set stays at the zero vector.
 			for (int i = 0; i < obstacles.Length; i++)
