@@ -52,7 +52,7 @@ namespace Snake3D
 
 			// The caller's vertex format is saved here and restored at the end, so other draws
 			// keep their own format.
-			VertexFormats ddd = device.VertexFormat;
+			VertexFormats oldFormat = device.VertexFormat;
 			device.VertexFormat = VertexFormats.Position | VertexFormats.Texture1 | VertexFormats.Normal;
 			if (s == Side.All)
 			{
@@ -108,7 +108,7 @@ namespace Snake3D
 			{
 				device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, 4, 0, 2);
 			}
-			device.VertexFormat = ddd;
+			device.VertexFormat = oldFormat;
 		}
 
 		/// <summary>
