@@ -49,7 +49,7 @@ namespace Snake3D
 
 		Vector3 UpVector;
 
-		float z = 0;
+		float zoom = 0;
 
 		static void Main()
 		{
@@ -132,7 +132,7 @@ namespace Snake3D
 			presentParams.BackBufferFormat = Microsoft.DirectX.Direct3D.Format.X8R8G8B8;
 			presentParams.BackBufferWidth = 1280;
 			presentParams.BackBufferHeight = 1024;
-			int q;
+			int result;
 			int qualityLevel = 0;
 
 			// Later supported types overwrite earlier ones, so the highest multisample type the
@@ -140,7 +140,7 @@ namespace Snake3D
 			for (int i = 0; i < 16; i++)
 			{
 				if (Microsoft.DirectX.Direct3D.Manager.CheckDeviceMultiSampleType(0, Microsoft.DirectX.Direct3D.DeviceType.Hardware,
-					Microsoft.DirectX.Direct3D.Manager.Adapters[0].CurrentDisplayMode.Format, false, (MultiSampleType)i, out q, out qualityLevel))
+					Microsoft.DirectX.Direct3D.Manager.Adapters[0].CurrentDisplayMode.Format, false, (MultiSampleType)i, out result, out qualityLevel))
 				{
 					presentParams.MultiSample = (MultiSampleType)i;
 					presentParams.MultiSampleQuality = qualityLevel - 1;
@@ -268,12 +268,12 @@ namespace Snake3D
 
 				// The zoom advances per frame, not per second. 90 frames take the camera from
 				// CamPos to 90% of the way to ZoomInPoint, where it stops.
-				if (z < 0.9f)
+				if (zoom < 0.9f)
 				{
-					z += 0.01f;
+					zoom += 0.01f;
 				}
 
-				device.Transform.View = Matrix.LookAtLH(Vector3.Lerp(CamPos, ZoomInPoint, z), ZoomInPoint, UpVector);
+				device.Transform.View = Matrix.LookAtLH(Vector3.Lerp(CamPos, ZoomInPoint, zoom), ZoomInPoint, UpVector);
 			}
 			device.EndScene();
 			device.Present();
@@ -360,7 +360,7 @@ namespace Snake3D
 			}
 			arena.ResetObstacles(level);
 			GameFinished = false;
-			z = 0;
+			zoom = 0;
 			device.Transform.View = Matrix.LookAtLH(CamPos, Arena.ArenaCenter, new Vector3(0,0,1));
 		}
 	}

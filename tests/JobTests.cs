@@ -139,7 +139,7 @@ namespace Snake3D.Tests
 			{
 				Hold(game, Keys.Enter);
 				Assert.False((bool)Field(game, "GameFinished"));
-				Assert.Equal(0f, Field(game, "z"));
+				Assert.Equal(0f, Field(game, "zoom"));
 				Player[] players = Players(game);
 				Assert.Equal(new Vector3(10, 1, 20), Head(players[0]));
 				Assert.Equal(1, players[1].Score);
