@@ -5,8 +5,6 @@ using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
 using Microsoft.DirectX.DirectInput;
 
-using Snake3D;
-
 namespace Snake3D
 {
 	public partial class Game : System.Windows.Forms.Form
@@ -101,11 +99,9 @@ namespace Snake3D
 		void GetInput()
 		{
 			// get our current state
-			KeyboardState state = null;
-
 			// The players steer from this one snapshot, while Escape and Return each poll the
 			// keyboard separately inside Process.
-			state = input.GetCurrentKeyboardState();
+			KeyboardState state = input.GetCurrentKeyboardState();
 
 			Return.Process();
 			// Escape comes last, because quitting releases the keyboard.
@@ -161,7 +157,7 @@ namespace Snake3D
 
 			// 90 degree vertical field of view, aspect ratio from the form's size, near plane at 1
 			// and far plane at 200.
-			device.Transform.Projection = Matrix.PerspectiveFovLH((float)Math.PI / 2, (float)this.Width / (float)this.Height, 1f, 200f);
+			device.Transform.Projection = Matrix.PerspectiveFovLH((float)Math.PI / 2, (float)this.Width / this.Height, 1f, 200f);
 
 			level = new Level((Levels)rnd.Next(Level.numLevels));
 

@@ -61,7 +61,7 @@ namespace Snake3D
 			if (time - StartTime < 5)
 			{
 				device.Transform.View = Matrix.LookAtLH(new Vector3(0, 0, -6), new Vector3(), new Vector3(0, 1, 0));
-				device.Transform.World = Matrix.RotationY((time - StartTime) * ((time - StartTime)))
+				device.Transform.World = Matrix.RotationY((time - StartTime) * (time - StartTime))
 					* Matrix.Translation(-12 + (time - StartTime) * 3, 0, 12 - (time - StartTime) * 4);
 
 				// draw our mesh to the screen
