@@ -24,7 +24,7 @@ namespace Snake3D
 		{
 			this.device = device;
 
-			// The flying text is flat; the deep text is drawn deep, to be seen along its length.
+			// The flying text is thin; the deep text is 8 deep, to be seen along its length.
 			System.Drawing.Font font = new System.Drawing.Font("Arial", 36f, FontStyle.Bold);
 			flyingText = Mesh.TextFromFont(device, font, text, 0.01f, 0.4f);
 			deepText = Mesh.TextFromFont(device, font, text, 0.01f, 8f);
